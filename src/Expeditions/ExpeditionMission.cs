@@ -1,0 +1,59 @@
+/*
+ * A queued job that, once due, tries to send one player on an expedition and raises Ready on
+ * success or Waiting on failure; either one makes the scheduler drop it.
+ */
+using System;
+using KPQfcqfNq28ufbY1IQ;
+
+namespace Expeditions
+{
+	class ExpeditionMission:TimedMission
+	{
+		f.PlayerInfo player;
+		public ExpeditionMission(f.PlayerInfo o,DateTime expiresAt)
+		{
+            player = o;
+			ExpiresAt=expiresAt;
+		}
+        public override void Tick()
+        {
+			base.Tick();
+			bool sent= GameSession.Session.TrySendSlaveFight(player.Name);
+			if(sent)
+			{
+				Ready(this,EventArgs.Empty);
+			}
+			else
+			{
+				Waiting(this,EventArgs.Empty);
+			}
+        }
+        public override string MissionText
+        {
+            get { return string.Format("探险: {0}", player.Details.AenvVh4jG); }
+        }
+        public override int Prioriry
+        {
+            // Gives the seconds overdue, so a job due 10 s ago scores 10 and one due in 10 s
+            // scores -10, which puts older jobs first.
+            get { return (int)(DateTime.Now - ExpiresAt).TotalSeconds; }
+        }
+        public override bool Equals(object o)
+        {
+			if(o is ExpeditionMission)
+			{
+				ExpeditionMission tempo=o as ExpeditionMission;
+				// Two missions match only when they hold the same player object.
+				if((object)tempo.player == (object)player)
+				{
+					return true;
+				}
+			}
+			return false;
+        }
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
+        }
+	}
+}
