@@ -9,8 +9,8 @@ namespace Expeditions
 {
 	class ExpeditionMission:TimedMission
 	{
-		f.PlayerInfo player;
-		public ExpeditionMission(f.PlayerInfo o,DateTime expiresAt)
+		Game.Players.PlayerInfo player;
+		public ExpeditionMission(Game.Players.PlayerInfo o,DateTime expiresAt)
 		{
             player = o;
 			ExpiresAt=expiresAt;
@@ -18,7 +18,7 @@ namespace Expeditions
         public override void Tick()
         {
 			base.Tick();
-			bool sent= GameSession.Session.TrySendSlaveFight(player.Name);
+			bool sent= GameBot.Session.TrySendSlaveFight(player.Name);
 			if(sent)
 			{
 				Ready(this,EventArgs.Empty);
@@ -30,7 +30,7 @@ namespace Expeditions
         }
         public override string MissionText
         {
-            get { return string.Format("探险: {0}", player.Details.AenvVh4jG); }
+            get { return string.Format("探险: {0}", player.Details.Name); }
         }
         public override int Prioriry
         {

@@ -5,7 +5,7 @@
 using System;
 using System.Runtime.CompilerServices;
 
-namespace Missions;
+namespace KPQfcqfNq28ufbY1IQ;
 
 internal abstract class TimedMission
 {

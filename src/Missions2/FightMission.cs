@@ -12,9 +12,9 @@ namespace Missions2
 {
 	internal class FightMission : KPQfcqfNq28ufbY1IQ.TimedMission
 	{
-		private f.PlayerInfo player;
+		private Game.Players.PlayerInfo player;
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public FightMission(f.PlayerInfo player, DateTime expiresAt)
+		public FightMission(Game.Players.PlayerInfo player, DateTime expiresAt)
 		{
 			this.player = player;
 			this.ExpiresAt = expiresAt;

@@ -27,14 +27,14 @@ namespace TrainingMissions
 			base.Tick();
 			while (true)
 			{
-				DispatchInfo info=GameSession.Session.FetchProfile();
+				DispatchInfo info=GameBot.Session.FetchProfile();
 				if(info==null){break;}//空值
 				remainingSeconds=info.Remaining+info.Delay;
 				if(remainingSeconds<=0){break;}//完成
-				List<TrainingSlot> slots=GameSession.Session.FetchFriendList();
+				List<TrainingSlot> slots=GameBot.Session.FetchFriendList();
 				if(slots.Count==0){break;}//没有技能
 				slots.Sort((x,y)=>{return y.Priority-x.Priority;});//降序排列
-				GameSession.Session.TrySendFight(slots[0].Key,FightStatus.Train,null);
+				GameBot.Session.TrySendFight(slots[0].Key,FightStatus.Train,null);
 			}
 			Ready(this,EventArgs.Empty);
 		}

@@ -5,7 +5,7 @@
  * instances.
  */
 using System;
-using f;
+using Game.Players;
 using Game.Campaigns;
 using GameBot;
 using KPQfcqfNq28ufbY1IQ;

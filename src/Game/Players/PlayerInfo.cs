@@ -141,9 +141,9 @@ internal class PlayerInfo
 					Campaign campaign = new Campaign(collection2);
 					Items.Add(campaign);
 					// TotalNeeded sums the campaigns' Reward values and TotalReward sums their
-					// Payout values; for example, rewards of 5 and 7 give 12.
+					// Capacity values; for example, rewards of 5 and 7 give 12.
 					TotalNeeded += campaign.Reward;
-					TotalReward += campaign.Payout;
+					TotalReward += campaign.Capacity;
 				}
 			}
 		}

@@ -12,5 +12,17 @@ namespace talleno.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool IsQzone {
+            get {
+                return ((bool)(this["IsQzone"]));
+            }
+            set {
+                this["IsQzone"] = value;
+            }
+        }
     }
 }

@@ -1,0 +1,11 @@
+/*
+ * Attribute names of the rank table.
+ */
+namespace Configuration2
+{
+    class Macro
+    {
+        // 等级名称所在的属性
+        public const string Name = "name";
+    }
+}

@@ -1,0 +1,15 @@
+/*
+ * The kinds of march a campaign asks for; ActionMapper turns them into keywords and back.
+ */
+namespace OEEMtvSf9QiVtyuGkv
+{
+    public enum ActionKind
+    {
+        行军,
+        驻军,
+        建造,
+        攻占,
+        占领,
+        UNKNOWN
+    }
+}
