@@ -60,7 +60,17 @@ namespace Codec
                 Stream responseStream = httpWebResponse.GetResponseStream();
                 StreamReader streamReader = new StreamReader(responseStream, encoding);
                 string result = streamReader.ReadToEnd();
+                streamReader.Close();
+                responseStream.Close();
                 return result;
+            }
+            catch (WebException ex)
+            {
+                if (ex.Response != null)
+                {
+                    ex.Response.Close();
+                }
+                return string.Empty;
             }
             catch (Exception)
             {
@@ -104,6 +114,10 @@ namespace Codec
             }
             catch (WebException ex)
             {
+                if (ex.Response != null)
+                {
+                    ex.Response.Close();
+                }
                 return ex.ToString();
             }
         }
@@ -197,7 +211,7 @@ namespace Codec
                 return string.Empty;
             }
             string text = decodeString;
-            Regex regex = new Regex("(\\\\u)([0-9a-f]{4,6})", RegexOptions.IgnoreCase);
+            Regex regex = new Regex("(\\\\u)([0-9a-f]{4})", RegexOptions.IgnoreCase);
             MatchCollection matchCollection = regex.Matches(decodeString);
             foreach (Match match in matchCollection)
             {
@@ -207,8 +221,7 @@ namespace Codec
         }
 
         /// <summary>
-        /// Drops the leading backslash and u and parses the rest as hex; the cast to char keeps
-        /// only the low 16 bits of values above 0xFFFF.
+        /// Drops the leading backslash and u and parses the four hex digits that follow.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static char getDeCodeChar(string unicodeChar)
@@ -271,9 +284,9 @@ namespace Codec
         }
 
         /// <summary>
-        /// Sends a GET with the given cookies and builds the image straight from the response
-        /// stream; nothing is caught, so network errors and data that is not an image throw to the
-        /// caller.
+        /// Sends a GET with the given cookies, copies the response into memory and closes it, then
+        /// builds the image from the copy; nothing is caught, so network errors and data that is
+        /// not an image throw to the caller.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Image DownloadImage(string url, ref CookieContainer cookie)
@@ -282,7 +295,13 @@ namespace Codec
             httpWebRequest.CookieContainer = cookie;
             httpWebRequest.Method = "GET";
             httpWebRequest.ContentType = "application/x-www-form-urlencoded";
-            Image result = Image.FromStream(httpWebRequest.GetResponse().GetResponseStream());
+            MemoryStream memoryStream = new MemoryStream();
+            using (WebResponse response = httpWebRequest.GetResponse())
+            {
+                HttpHelper.CopyStream(response.GetResponseStream(), memoryStream);
+            }
+            memoryStream.Position = 0;
+            Image result = Image.FromStream(memoryStream);
             return result;
         }
 

@@ -53,7 +53,7 @@ namespace Expeditions
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return player.GetHashCode();
         }
 	}
 }

@@ -41,7 +41,7 @@ namespace Missions
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.town.GetHashCode();
         }
     }
 }

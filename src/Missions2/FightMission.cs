@@ -75,7 +75,7 @@ namespace Missions2
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return this.player.GetHashCode();
 		}
 	}
 }

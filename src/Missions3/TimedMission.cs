@@ -109,7 +109,7 @@ namespace Missions3
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.Target.GetHashCode();
         }
     }
 }

@@ -2,7 +2,8 @@
  * Holds one shared queue of timed missions, kept in priority order, and a background thread that
  * runs them. Enqueue drops duplicates, hooks each mission's events and resorts. The worker, begun
  * by StartWorker, calls Tick on the head mission once it is due. A mission ends itself by raising
- * Ready or Waiting, which removes it and is relayed as MissionCompleted or MissionFailed.
+ * Ready or Waiting, which removes it and is relayed as MissionCompleted or MissionFailed. Every use
+ * of the list, on any thread, holds the lock on the list itself, as a caller of GetMissions does.
  */
 using System;
 using System.Collections.Generic;
@@ -50,21 +51,24 @@ namespace Scheduling
 		}
 		public static void Enqueue(TimedMission mission)//添加任务
 		{
-			// Walks a copy of the list, and any mission equal under its own Equals override is
-			// dropped without being hooked or added.
-			List<TimedMission> snapshot = new List<TimedMission>(missions);
-			foreach (TimedMission existing in snapshot)
+			lock(missions)
 			{
-				if (existing.Equals(mission))
+				// Walks a copy of the list, and any mission equal under its own Equals override is
+				// dropped without being hooked or added.
+				List<TimedMission> snapshot = new List<TimedMission>(missions);
+				foreach (TimedMission existing in snapshot)
 				{
-					return;
+					if (existing.Equals(mission))
+					{
+						return;
+					}
 				}
+				mission.Updated += new EventHandler(OnMissionUpdated);
+				mission.Cancelled += new EventHandler(OnMissionCancelled);
+				mission.Ready += new EventHandler(OnMissionReady);
+				mission.Waiting += new EventHandler(OnMissionWaiting);
+				missions.Add(mission);
 			}
-			mission.Updated += new EventHandler(OnMissionUpdated);
-			mission.Cancelled += new EventHandler(OnMissionCancelled);
-			mission.Ready += new EventHandler(OnMissionReady);
-			mission.Waiting += new EventHandler(OnMissionWaiting);
-			missions.Add(mission);
 			if(!GetIsSorted())
 			{
 				Resort();
@@ -72,7 +76,7 @@ namespace Scheduling
 		}
 		public static void Remove(TimedMission mission)//移除任务
 		{
-			missions.Remove(mission);
+			lock(missions){missions.Remove(mission);}
 			if(QueueChanged!=null){QueueChanged(mission,EventArgs.Empty);}
 		}
 		public static void Resort()//执行任务排序
@@ -87,11 +91,14 @@ namespace Scheduling
 		public static int CountOfType(Type type)
 		{
 			int count=0;
-			foreach(TimedMission mission in missions)
+			lock(missions)
 			{
-				if(mission.GetType()==type)
+				foreach(TimedMission mission in missions)
 				{
-					count++;
+					if(mission.GetType()==type)
+					{
+						count++;
+					}
 				}
 			}
 			return count;
@@ -102,7 +109,7 @@ namespace Scheduling
 		}
 		static void OnMissionCancelled(object sender,EventArgs e)
 		{
-			missions.Sort(ComparePriority);
+			lock(missions){missions.Sort(ComparePriority);}
 		}
 		static void OnMissionReady(object sender,EventArgs e)
 		{
@@ -142,15 +149,19 @@ namespace Scheduling
 			while (true)
 			{
 				Thread.Sleep(500);
-				if (missions.Count == 0)
+				TimedMission next;
+				lock (missions)
 				{
-					continue;
+					if (missions.Count == 0)
+					{
+						continue;
+					}
+					if (GetPaused())
+					{
+						continue;
+					}
+					next = missions[0];
 				}
-				if (GetPaused())
-				{
-					continue;
-				}
-				TimedMission next = missions[0];
 				if (next.ExpiresAt > DateTime.Now)
 				{
 					continue;

@@ -49,7 +49,7 @@ namespace Tasks
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.city.GetHashCode();
         }
     }
 }

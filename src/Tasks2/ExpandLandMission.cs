@@ -57,7 +57,7 @@ namespace Tasks2
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return typeof(ExpandLandMission).GetHashCode();
         }
     }
 }

@@ -64,7 +64,7 @@ namespace TrainingMissions
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return typeof(TrainingMission).GetHashCode();
         }
     }
 }

@@ -80,7 +80,7 @@ namespace Units
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.Structure.GetHashCode() ^ this.Target.GetHashCode();
         }
     }
 }

@@ -107,7 +107,12 @@ namespace talleno
         {
             lstMissions.BeginUpdate();
             lstMissions.Items.Clear();
-            foreach (TimedMission mission in Scheduler.GetMissions().ToArray())
+            TimedMission[] queued;
+            lock (Scheduler.GetMissions())
+            {
+                queued = Scheduler.GetMissions().ToArray();
+            }
+            foreach (TimedMission mission in queued)
             {
                 lstMissions.Items.Add(mission.MissionText);
             }

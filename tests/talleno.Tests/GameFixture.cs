@@ -73,7 +73,7 @@ namespace talleno.Tests
         /// </summary>
         internal static string Run(TimedMission mission)
         {
-            Assert.True(WaitFor(() => !Scheduler.GetMissions().ToArray().Any(m => m.Equals(mission))));
+            Assert.True(WaitFor(() => { lock (Scheduler.GetMissions()) return !Scheduler.GetMissions().Any(m => m.Equals(mission)); }));
             string result = null;
             EventHandler ready = (s, e) => { if (s == mission) result = "Ready"; };
             EventHandler waiting = (s, e) => { if (s == mission) result = "Waiting"; };

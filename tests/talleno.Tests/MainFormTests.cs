@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Expeditions;
 using KPQfcqfNq28ufbY1IQ;
@@ -61,6 +62,31 @@ namespace talleno.Tests
             Assert.Contains("支线完成前往拉黑地[青石镇]", game.OnForm("lstMissions", c => ((ListBox)c).Items.Cast<string>().ToList()));
             Scheduler.Remove(town);
             Assert.DoesNotContain("支线完成前往拉黑地[青石镇]", game.OnForm("lstMissions", c => ((ListBox)c).Items.Cast<string>().ToList()));
+        }
+
+        [Fact]
+        public void EveryUseOfTheQueueWaitsForItsLock()
+        {
+            TimedMission town = new TownMission(new Town(1, 0), DateTime.Now.AddHours(1));
+            Action[] uses =
+            {
+                () => Scheduler.Enqueue(town),
+                () => town.Cancelled(town, EventArgs.Empty),
+                () => Scheduler.CountOfType(typeof(TownMission)),
+                () => Scheduler.Remove(town),
+            };
+            foreach (Action use in uses)
+            {
+                Thread thread = new Thread(() => use());
+                lock (Scheduler.GetMissions())
+                {
+                    bool queued = Scheduler.GetMissions().Contains(town);
+                    thread.Start();
+                    Assert.False(thread.Join(300));
+                    Assert.Equal(queued, Scheduler.GetMissions().Contains(town));
+                }
+                Assert.True(thread.Join(5000));
+            }
         }
     }
 }

@@ -4,6 +4,7 @@ using Expeditions;
 using Game.Campaigns;
 using Game.Players;
 using GameBot;
+using KPQfcqfNq28ufbY1IQ;
 using Launcher;
 using Missions;
 using Missions.Players;
@@ -68,6 +69,7 @@ namespace talleno.Tests
             PlayerInfo bob = Player("bob");
             Assert.Equal("Ready", GameFixture.Run(new UnitMission(bob, bob.Items[0], DateTime.Now)));
             Assert.Equal("Waiting", GameFixture.Run(new UnitMission(bob, new Campaign(99), DateTime.Now)));
+            Assert.Single(new System.Collections.Generic.HashSet<TimedMission> { new UnitMission(bob, bob.Items[0], DateTime.Now), new UnitMission(bob, bob.Items[0], DateTime.Now) });
         }
 
         [Fact]

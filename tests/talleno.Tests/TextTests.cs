@@ -87,8 +87,23 @@ namespace talleno.Tests
             JsonObject built = new JsonObject();
             built.Add("a", "1");
             built.Add("b", "1,2", true);
-            Assert.Equal("{,\"a\":1,,\"b\":[#1,2#]}", built.ToString());
+            Assert.Equal("{\"a\":1,\"b\":[#1,2#]}", built.ToString());
             Assert.Throws<Exception>(() => new JsonObject("{a:1}")[-1] = "x");
+            // keys as the reader gives them: quoted where the text quotes them
+            built["\"b\""] = "7";
+            Assert.Equal("{\"a\":1,\"b\":7}", built.ToString());
+            built.Remove("\"a\"");
+            Assert.Equal("{\"b\":7}", built.ToString());
+
+            JsonObject loaded = new JsonObject("{a:1,b:2}");
+            loaded["b"] = "3";
+            Assert.Equal("{a:1,b:3}", loaded.ToString());
+            loaded.Remove("a");
+            Assert.Equal("{b:3}", loaded.ToString());
+
+            JsonObject single = new JsonObject("a:1");
+            single.Add(new JsonObject("b:2"));
+            Assert.Equal("{a:1,b:2}", single.ToString());
         }
 
         [Fact]
@@ -97,6 +112,7 @@ namespace talleno.Tests
             Assert.Equal("a%20%E9%E4%B8%AD", HttpHelper.EncodeUrl("a é中"));
             Assert.Equal("A%30%A%4E2D", HttpHelper.EscapeUrl("A0\n中"));
             Assert.Equal("x中y", HttpHelper.DecodeUnicodeEscapes("x\\u4e2Dy"));
+            Assert.Equal("中ab", HttpHelper.DecodeUnicodeEscapes("\\u4e2Dab"));
             Assert.Equal("", HttpHelper.DecodeUnicodeEscapes(null));
             Assert.Equal("d41d8cd98f0b24e980998ecf8427e", HttpHelper.ComputeMd5Hash(""));
             Assert.Equal(86400, HttpHelper.ToUnixTime(new DateTime(1970, 1, 2)));

@@ -76,6 +76,6 @@ internal class PlayerMission : TimedMission
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override int GetHashCode()
 	{
-		return base.GetHashCode();
+		return Data.GetHashCode();
 	}
 }

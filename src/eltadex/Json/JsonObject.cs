@@ -4,7 +4,7 @@
  * collection, and any other non-blank text as a single key/value entry. Reads split the text into
  * pieces through _GetCollection, then wrap each piece in a new JsonObject to ask its Key and Value
  * through _GetKey and _GetValue. Writes all go through _Add, which either splices a new value over
- * an old one or inserts a ",\"key\":value" entry before the last character. The only state held
+ * an old one or inserts a "\"key\":value" entry before the last character. The only state held
  * here is the string itself.
  */
 using System;
@@ -501,9 +501,9 @@ namespace eltadex.Json
         }
 
         /// <summary>
-        /// Only an entry written with a leading comma, as _Add writes ",\"key\":value", is found.
-        /// The cut starts at that comma and spans the key length plus the length GetValue reports
-        /// plus three characters, then at most one adjoining comma is dropped.
+        /// The entry is found as _Add writes it, "\"key\":value", or else unquoted as key:value,
+        /// wherever it stands. The cut starts at the entry and spans its key part plus the length
+        /// GetValue reports, then at most one adjoining comma is dropped.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Remove(string key)
@@ -517,9 +517,14 @@ namespace eltadex.Json
             {
                 value = "";
             }
-            int num = this._Json.IndexOf(",\"" + key.ToString() + "\"");
+            string entry = "\"" + key.ToString() + "\":";
+            if (this._Json.IndexOf(entry) < 0)
+            {
+                entry = key.ToString() + ":";
+            }
+            int num = this._Json.IndexOf(entry);
             string text = this._Json.Substring(0, num);
-            num = num + key.ToString().Length + value.Length + 1 + 2;
+            num = num + entry.Length + value.Length;
             string text2 = this._Json.Substring(num, this._Json.Length - num);
             // flag lets only one separator go: a comma right after the cut is taken first, and the
             // comma before the cut is dropped only when none follows.
@@ -628,12 +633,16 @@ namespace eltadex.Json
                     this._Add(key, value, true);
                     return;
                 }
-                // The splice point is the index of ",\"key\"" plus the key length plus three; the
-                // old value's length is then skipped, so the new value replaces exactly as many
-                // characters as GetValue reports for the old one.
+                // The splice point is just past the entry's key part, found as Remove(string) finds
+                // it; the old value's length is then skipped, so the new value replaces exactly as
+                // many characters as GetValue reports for the old one.
                 string value2 = this.GetValue(key.ToString());
-                int num = this._Json.IndexOf(",\"" + key.ToString() + "\"");
-                num += key.ToString().Length + 1 + 2;
+                string entry = "\"" + key.ToString() + "\":";
+                if (this._Json.IndexOf(entry) < 0)
+                {
+                    entry = key.ToString() + ":";
+                }
+                int num = this._Json.IndexOf(entry) + entry.Length;
                 string text = this._Json.Substring(0, num);
                 num += value2.Length;
                 string text2 = this._Json.Substring(num, this._Json.Length - num);
@@ -655,12 +664,11 @@ namespace eltadex.Json
                 {
                     value = "[" + value + "]";
                 }
-                // A keyed entry is a comma, the quoted key, a colon and the value, e.g. key a and
-                // value 1 give ,"a":1; this leading comma is what Remove(string) and the replace
-                // path search for.
+                // A keyed entry is the quoted key, a colon and the value, e.g. key a and value 1
+                // give "a":1, which is what Remove(string) and the replace path search for.
                 string text4 = string.Concat(new object[]
                 {
-                    ",\"",
+                    "\"",
                     obj,
                     "\":",
                     value
@@ -680,7 +688,7 @@ namespace eltadex.Json
                 // in braces so the new entry can go before the closing one.
                 if (!this.isModel)
                 {
-                    if (obj.ToString() == this.Key)
+                    if (obj != null && obj.ToString() == this.Key)
                     {
                         this.Value = value.ToString();
                         return;

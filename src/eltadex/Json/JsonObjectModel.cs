@@ -43,11 +43,10 @@ namespace eltadex.Json
 				return rawjson;
 			}
 			rawjson = rawjson.Trim();
-			// Unlike in _GetKey, empty pieces are dropped here before rejoining.
 			string[] array = rawjson.Split(new char[]
 			{
 				':'
-			}, StringSplitOptions.RemoveEmptyEntries);
+			});
 			if (array.Length < 2)
 			{
 				return rawjson;
@@ -87,7 +86,8 @@ namespace eltadex.Json
 			rawjson = rawjson.Trim();
 			StringBuilder stringBuilder = new StringBuilder();
 			// Depth counters start at -1 because the outer opening character is never counted, so
-			// -1 means top level. For example, "[1,{a,b},2]" yields "1", "{a,b}" and "2".
+			// -1 means top level; braces and brackets inside a quoted string are not counted. For
+			// example, "[1,{a,b},2]" yields "1", "{a,b}" and "2".
 			int num = -1;
 			int num2 = -1;
 			bool flag = false;
@@ -97,19 +97,19 @@ namespace eltadex.Json
 				// Skips the first character, and the last one when it closes a brace or bracket.
 				if (i != 0 && (i != rawjson.Length - 1 || (c != '}' && c != ']')))
 				{
-					if (c == '{')
+					if (c == '{' && !flag)
 					{
 						num++;
 					}
-					if (c == '}')
+					if (c == '}' && !flag)
 					{
 						num--;
 					}
-					if (c == '[')
+					if (c == '[' && !flag)
 					{
 						num2++;
 					}
-					if (c == ']')
+					if (c == ']' && !flag)
 					{
 						num2--;
 					}
