@@ -4,7 +4,6 @@
  */
 using System;
 using talleno.GameData;
-using OEEMtvSf9QiVtyuGkv;
 
 namespace Actions
 {

@@ -3,7 +3,6 @@
  * as integers and a Unix-seconds timestamp.
  */
 using System;
-using KPQfcqfNq28ufbY1IQ;
 
 namespace Bonuses
 {

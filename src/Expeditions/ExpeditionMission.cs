@@ -3,7 +3,7 @@
  * success or Waiting on failure; either one makes the scheduler drop it.
  */
 using System;
-using KPQfcqfNq28ufbY1IQ;
+using Missions;
 
 namespace Expeditions
 {

@@ -5,7 +5,7 @@
 using System;
 using System.Runtime.CompilerServices;
 
-namespace KPQfcqfNq28ufbY1IQ;
+namespace Missions;
 
 internal abstract class TimedMission
 {

@@ -1,5 +1,4 @@
 using System;
-using KPQfcqfNq28ufbY1IQ;
 using Towns;
 using GameBot;
 

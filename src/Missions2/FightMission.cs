@@ -10,7 +10,7 @@ using System.Text;
 
 namespace Missions2
 {
-	internal class FightMission : KPQfcqfNq28ufbY1IQ.TimedMission
+	internal class FightMission : Missions.TimedMission
 	{
 		private Game.Players.PlayerInfo player;
 		[MethodImpl(MethodImplOptions.NoInlining)]

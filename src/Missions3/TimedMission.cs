@@ -15,7 +15,7 @@ using Game.Provinces;
 
 namespace Missions3
 {
-    class TimedMission : KPQfcqfNq28ufbY1IQ.TimedMission
+    class TimedMission : Missions.TimedMission
     {
         public Campaign Target;
 

@@ -8,7 +8,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using KPQfcqfNq28ufbY1IQ;
+using Missions;
 
 namespace Scheduling
 {

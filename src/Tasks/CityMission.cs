@@ -1,5 +1,5 @@
 using System;
-using KPQfcqfNq28ufbY1IQ;
+using Missions;
 using GameBot;
 using Game.Campaigns;
 

@@ -4,7 +4,7 @@
  */
 using System;
 using GameBot;
-using KPQfcqfNq28ufbY1IQ;
+using Missions;
 using talleno.GameData;
 
 namespace Tasks2

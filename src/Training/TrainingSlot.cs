@@ -2,7 +2,6 @@
  * Reads a training slot from a JSON object: the first key becomes Key, and priority, amount and
  * duration come from the second entry of its value.
  */
-using KPQfcqfNq28ufbY1IQ;
 
 namespace Training
 {

@@ -5,7 +5,7 @@
  */
 using System;
 using System.Collections.Generic;
-using KPQfcqfNq28ufbY1IQ;
+using Missions;
 using Training;
 using talleno.GameData;
 using Dispatch;

@@ -8,7 +8,7 @@ using System;
 using Game.Players;
 using Game.Campaigns;
 using GameBot;
-using KPQfcqfNq28ufbY1IQ;
+using Missions;
 
 namespace Units
 {

@@ -14,7 +14,6 @@ using Game.Campaigns;
 using Game.Data;
 using Game.Players;
 using GameBot;
-using KPQfcqfNq28ufbY1IQ;
 using Launcher;
 using Missions;
 using Missions.Players;

@@ -6,7 +6,7 @@ using Game.Data;
 using Game.Players;
 using Game.Provinces;
 using GameBot;
-using OEEMtvSf9QiVtyuGkv;
+using Actions;
 using Towns;
 using Xunit;
 

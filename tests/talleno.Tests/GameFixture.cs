@@ -5,7 +5,7 @@ using System.Net;
 using System.Threading;
 using System.Windows.Forms;
 using Game.Data;
-using KPQfcqfNq28ufbY1IQ;
+using Missions;
 using Scheduling;
 using talleno;
 using Xunit;

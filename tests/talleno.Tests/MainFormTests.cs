@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Expeditions;
-using KPQfcqfNq28ufbY1IQ;
 using Missions;
 using Missions.Players;
 using Missions2;

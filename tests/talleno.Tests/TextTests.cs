@@ -8,7 +8,6 @@ using Combat;
 using eltadex.Json;
 using FactionMapper = Factions.FactionMapper;
 using Launcher;
-using OEEMtvSf9QiVtyuGkv;
 using Faction = talleno.GameData.Factions;
 using Xunit;
 

@@ -25,7 +25,7 @@ namespace Game.Campaigns {
     public List<string> Tags ;
     private talleno.GameData.Factions faction ;
     private string description ;
-    private OEEMtvSf9QiVtyuGkv.ActionKind rank ;
+    private Actions.ActionKind rank ;
     public XmlNode SourceNode ;
     public string GetName () {
       return name;
@@ -45,10 +45,10 @@ namespace Game.Campaigns {
     private void SetDescription ( string value ) {
       description = value;
     }
-    public OEEMtvSf9QiVtyuGkv.ActionKind GetRank () {
+    public Actions.ActionKind GetRank () {
       return rank;
     }
-    private void SetRank ( OEEMtvSf9QiVtyuGkv.ActionKind value ) {
+    private void SetRank ( Actions.ActionKind value ) {
       rank = value;
     }
     /// <summary>

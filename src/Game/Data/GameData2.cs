@@ -51,7 +51,7 @@ namespace Game.Data {
     /// each node whose id attribute parses as an integer. Nodes with a missing or non-numeric id
     /// are skipped, and each built Campaign loads its own details by id.
     /// </summary>
-    public static List<Campaign> LoadCampaigns ( talleno.GameData.Factions faction, OEEMtvSf9QiVtyuGkv.ActionKind action ) {
+    public static List<Campaign> LoadCampaigns ( talleno.GameData.Factions faction, Actions.ActionKind action ) {
       List<Campaign> campaigns = new List<Campaign> ();
       XmlNodeList nodes = CampaignsDocument.SelectNodes ( string.Format ( MemoryHooks.NativeMemoryHook.DecryptResourceString ( 7190 ), Factions.FactionMapper.FactionName ( faction ), Actions.ActionMapper.ActionName ( action ) ) );
       int id;

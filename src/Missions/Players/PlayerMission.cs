@@ -6,7 +6,6 @@ using System;
 using System.Runtime.CompilerServices;
 using Game.Players;
 using GameBot;
-using KPQfcqfNq28ufbY1IQ;
 using MemoryHooks;
 
 namespace Missions.Players;

@@ -1,7 +1,7 @@
 /*
  * The kinds of march a campaign asks for; ActionMapper turns them into keywords and back.
  */
-namespace OEEMtvSf9QiVtyuGkv
+namespace Actions
 {
     public enum ActionKind
     {
