@@ -15,7 +15,7 @@ using Profile;
 using Scheduling;
 using talleno;
 using talleno.GameData;
-using Tasks2;
+using Tasks;
 using Towns;
 using Training;
 using Dispatch;

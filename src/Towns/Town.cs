@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using Game.Data;
-using Configuration2;
+using Configuration;
 using Factions;
 
 namespace Towns

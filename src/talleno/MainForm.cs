@@ -17,7 +17,6 @@ using GameBot;
 using Launcher;
 using Missions;
 using Missions.Players;
-using Missions2;
 using Scheduling;
 using Towns;
 using TrainingMissions;
@@ -75,7 +74,7 @@ namespace talleno
             {
                 if (campaign.IsValid())
                 {
-                    Scheduler.Enqueue(new Missions3.TimedMission(campaign, DateTime.Now, campaign.Level));
+                    Scheduler.Enqueue(new UseItemMission(campaign, DateTime.Now, campaign.Level));
                 }
             }
             foreach (PlayerInfo player in Session.FetchPlayers())

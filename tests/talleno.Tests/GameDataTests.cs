@@ -48,7 +48,7 @@ namespace talleno.Tests
             Province province = new Province(1);
             Assert.Equal("人参果园", province.ToString());
             Assert.Equal(5, province.Order);
-            Assert.Equal("骑士", new Configuration2.ConfigLoader(2).ConfigValue);
+            Assert.Equal("骑士", new Configuration.ConfigLoader(2).ConfigValue);
             Assert.Equal("拉黑地", GameData2.GetAttribute(GameData2.FindByKey("x"), "name"));
             Assert.Equal("", GameData2.GetAttribute(null, "name"));
             Assert.Equal("", GameData2.GetAttribute(GameData2.FindRule(1), "missing"));

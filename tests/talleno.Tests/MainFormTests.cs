@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Expeditions;
 using Missions;
 using Missions.Players;
-using Missions2;
 using Scheduling;
 using Towns;
 using TrainingMissions;
@@ -37,7 +36,7 @@ namespace talleno.Tests
             Assert.Equal(1, Queued<ExpeditionMission>());
             Assert.Equal(1, Queued<FightMission>());
             Assert.Equal(1, Queued<UnitMission>());
-            Assert.Equal(1, Queued<Missions3.TimedMission>());
+            Assert.Equal(1, Queued<UseItemMission>());
             Assert.Equal(1, Queued<TrainingMission>());
             Assert.Equal(0, Queued<TownMission>());
             Assert.Equal(7, game.Queued.Count);

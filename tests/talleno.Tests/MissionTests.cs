@@ -4,14 +4,12 @@ using Expeditions;
 using Game.Campaigns;
 using Game.Players;
 using GameBot;
-using Missions;
 using Launcher;
+using Missions;
 using Missions.Players;
-using Missions2;
 using Scheduling;
 using talleno.GameData;
 using Tasks;
-using Tasks2;
 using Towns;
 using TrainingMissions;
 using Units;
@@ -98,11 +96,11 @@ namespace talleno.Tests
         public void GridMissionQueuesItsCityMission()
         {
             Campaign campaign = new Campaign(1);
-            Assert.Equal("Ready", GameFixture.Run(new Missions3.TimedMission(campaign, DateTime.Now, 2)));
+            Assert.Equal("Ready", GameFixture.Run(new UseItemMission(campaign, DateTime.Now, 2)));
             CityMission city = Scheduler.GetMissions().OfType<CityMission>().Single(m => m.city == campaign);
             Assert.InRange((city.ExpiresAt - DateTime.Now).TotalHours, 5.9, 6);
             Scheduler.Remove(city);
-            Assert.Equal("Waiting", GameFixture.Run(new Missions3.TimedMission(new Campaign(99), DateTime.Now, 2, new Game.Provinces.Province(1))));
+            Assert.Equal("Waiting", GameFixture.Run(new UseItemMission(new Campaign(99), DateTime.Now, 2, new Game.Provinces.Province(1))));
         }
 
         [Fact]

@@ -4,7 +4,7 @@
  */
 using Game.Data;
 
-namespace Configuration2
+namespace Configuration
 {
     class ConfigLoader
     {

@@ -13,9 +13,9 @@ using Scheduling;
 using GameBot;
 using Game.Provinces;
 
-namespace Missions3
+namespace Missions
 {
-    class TimedMission : Missions.TimedMission
+    class UseItemMission : TimedMission
     {
         public Campaign Target;
 
@@ -27,7 +27,7 @@ namespace Missions3
         /// The province is optional; null selects the grid path in Tick and the default item name
         /// in MissionText.
         /// </summary>
-        public TimedMission(Campaign target, DateTime time, int level, Province item = null) 
+        public UseItemMission(Campaign target, DateTime time, int level, Province item = null) 
         {
             Target = target;
             Item = item;
@@ -86,9 +86,9 @@ namespace Missions3
 
         public override bool Equals(object o)
         {
-            if (o is TimedMission)
+            if (o is UseItemMission)
             {
-                TimedMission other = o as TimedMission;
+                UseItemMission other = o as UseItemMission;
                 // The object casts force reference comparison, so two missions match only when
                 // they share the same Campaign instance and the same Province instance, or both
                 // have a null province.

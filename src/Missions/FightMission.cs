@@ -8,9 +8,9 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Text;
 
-namespace Missions2
+namespace Missions
 {
-	internal class FightMission : Missions.TimedMission
+	internal class FightMission : TimedMission
 	{
 		private Game.Players.PlayerInfo player;
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -7,7 +7,7 @@ using GameBot;
 using Missions;
 using talleno.GameData;
 
-namespace Tasks2
+namespace Tasks
 {
     class ExpandLandMission : TimedMission
     {

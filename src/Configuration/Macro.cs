@@ -1,7 +1,7 @@
 /*
  * Attribute names of the rank table.
  */
-namespace Configuration2
+namespace Configuration
 {
     class Macro
     {
