@@ -215,7 +215,7 @@ namespace Codec
             MatchCollection matchCollection = regex.Matches(decodeString);
             foreach (Match match in matchCollection)
             {
-                text = text.Replace(match.Value, HttpHelper.getDeCodeChar(match.Value).ToString());
+                text = text.Replace(match.Value, HttpHelper.DecodeUnicodeChar(match.Value).ToString());
             }
             return text;
         }
@@ -224,7 +224,7 @@ namespace Codec
         /// Drops the leading backslash and u and parses the four hex digits that follow.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static char getDeCodeChar(string unicodeChar)
+        private static char DecodeUnicodeChar(string unicodeChar)
         {
             char c = '\0';
             c = (char)int.Parse(unicodeChar.Remove(0, 2), System.Globalization.NumberStyles.HexNumber);
@@ -348,20 +348,20 @@ namespace Codec
         }
 
         /// <summary>
-        /// Copies from oSourceStream into SourceStream in 2000-byte chunks until Read returns 0,
-        /// then flushes SourceStream; neither stream is rewound or closed, so copying starts at the
+        /// Copies from source into target in 2000-byte chunks until Read returns 0,
+        /// then flushes target; neither stream is rewound or closed, so copying starts at the
         /// source's current position.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void CopyStream(Stream oSourceStream, Stream SourceStream)
+        public static void CopyStream(Stream source, Stream target)
         {
             byte[] array = new byte[2000];
             int count;
-            while ((count = oSourceStream.Read(array, 0, 2000)) > 0)
+            while ((count = source.Read(array, 0, 2000)) > 0)
             {
-                SourceStream.Write(array, 0, count);
+                target.Write(array, 0, count);
             }
-            SourceStream.Flush();
+            target.Flush();
         }
     }
 }

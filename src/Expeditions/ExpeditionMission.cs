@@ -42,9 +42,9 @@ namespace Expeditions
         {
 			if(o is ExpeditionMission)
 			{
-				ExpeditionMission tempo=o as ExpeditionMission;
+				ExpeditionMission other=o as ExpeditionMission;
 				// Two missions match only when they hold the same player object.
-				if((object)tempo.player == (object)player)
+				if((object)other.player == (object)player)
 				{
 					return true;
 				}

@@ -132,7 +132,7 @@ namespace GameBot
         /// <summary>
         /// 训练场的状态；没有回复时返回null
         /// </summary>
-        public static DispatchInfo FetchProfile()
+        public static DispatchInfo FetchTrainingInfo()
         {
             JsonObject reply = Post(ServerParse.ActionGetTrainInfo, "");
             if (!Succeeded(reply))
@@ -145,7 +145,7 @@ namespace GameBot
         /// <summary>
         /// 训练场里可以训练的技能
         /// </summary>
-        public static List<TrainingSlot> FetchFriendList()
+        public static List<TrainingSlot> FetchTrainingSlots()
         {
             List<TrainingSlot> slots = new List<TrainingSlot>();
             JsonObject model = Post(ServerParse.ActionGetTrainInfo, "").GetJson("slots");

@@ -27,11 +27,11 @@ namespace TrainingMissions
 			base.Tick();
 			while (true)
 			{
-				DispatchInfo info=GameBot.Session.FetchProfile();
+				DispatchInfo info=GameBot.Session.FetchTrainingInfo();
 				if(info==null){break;}//空值
 				remainingSeconds=info.Remaining+info.Delay;
 				if(remainingSeconds<=0){break;}//完成
-				List<TrainingSlot> slots=GameBot.Session.FetchFriendList();
+				List<TrainingSlot> slots=GameBot.Session.FetchTrainingSlots();
 				if(slots.Count==0){break;}//没有技能
 				slots.Sort((x,y)=>{return y.Priority-x.Priority;});//降序排列
 				GameBot.Session.TrySendFight(slots[0].Key,FightStatus.Train,null);

@@ -1,7 +1,7 @@
 /*
- * A scheduled building job. When it runs, it asks the session to verify the structure at the
+ * A scheduled building job. When it runs, it asks the session to verify the player at the
  * target campaign, raising Ready on success and Waiting otherwise. Priority is the number of
- * seconds overdue, and two jobs are equal only when they hold the same structure and target
+ * seconds overdue, and two jobs are equal only when they hold the same player and target
  * instances.
  */
 using System;
@@ -14,16 +14,16 @@ namespace Units
 {
     class UnitMission : TimedMission
     {
-        public PlayerInfo Structure;
+        public PlayerInfo Player;
         public Campaign Target;
 
         /// <summary>
-        /// The parameter order is structure first, then position, then due time.
+        /// The parameter order is player first, then target, then due time.
         /// </summary>
-        public UnitMission(PlayerInfo type, Campaign pos, DateTime d)
+        public UnitMission(PlayerInfo player, Campaign target, DateTime d)
         {
-            this.Target = pos;
-            this.Structure = type;
+            this.Target = target;
+            this.Player = player;
             ExpiresAt = d;
         }
 
@@ -31,7 +31,7 @@ namespace Units
         public override void Tick()
         {
             base.Tick();
-            if (Session.TryVerifyFriend(this.Structure, this.Target))
+            if (Session.TryVerifyFriend(this.Player, this.Target))
             {
                 this.Ready(this, EventArgs.Empty);
             }
@@ -43,9 +43,9 @@ namespace Units
 
         public override string MissionText
         {
-            // This reads Structure.Details.Name, so the text needs both Structure and its Details
+            // This reads Player.Details.Name, so the text needs both Player and its Details
             // to be set.
-            get { return string.Format("正在建造建筑物 {0} 在位置 {1} ", this.Structure.Details.Name, this.Target.GetName()); }
+            get { return string.Format("正在建造建筑物 {0} 在位置 {1} ", this.Player.Details.Name, this.Target.GetName()); }
         }
 
         public override int Prioriry
@@ -63,7 +63,7 @@ namespace Units
                 UnitMission other = o as UnitMission;
                 // The object casts make this a reference comparison, so separate instances with
                 // equal contents count as different jobs.
-                if ((object)other.Target == (object)this.Target && (object)other.Structure == (object)this.Structure)
+                if ((object)other.Target == (object)this.Target && (object)other.Player == (object)this.Player)
                 {
                     return true;
                 }
@@ -80,7 +80,7 @@ namespace Units
 
         public override int GetHashCode()
         {
-            return this.Structure.GetHashCode() ^ this.Target.GetHashCode();
+            return this.Player.GetHashCode() ^ this.Target.GetHashCode();
         }
     }
 }

@@ -34,7 +34,7 @@ namespace talleno.Tests
             Campaign campaign = new Campaign(1);
             Assert.Equal("采矿场", campaign.ToString());
             Assert.Equal(talleno.GameData.Factions.精灵, campaign.GetFaction());
-            Assert.Equal(ActionKind.建造, campaign.GetRank());
+            Assert.Equal(ActionKind.建造, campaign.GetAction());
             Assert.Equal(12, campaign.Capacity);
             Assert.Equal(30, campaign.Reward);
 

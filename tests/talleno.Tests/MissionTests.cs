@@ -124,8 +124,8 @@ namespace talleno.Tests
             {
                 // the stand-in refuses anything but the gateway, so every reply comes back empty
                 ServerParse.GateWayUrl = gateway.Replace("m=gateway", "m=none");
-                Assert.Null(Session.FetchProfile());
-                Assert.Empty(Session.FetchFriendList());
+                Assert.Null(Session.FetchTrainingInfo());
+                Assert.Empty(Session.FetchTrainingSlots());
                 Assert.Empty(Session.FetchPlayers());
                 Assert.False(Session.TryVerifyTarget(new Campaign(1)));
                 Assert.Equal("Ready", GameFixture.Run(new TrainingMission(DateTime.Now)));

@@ -1,7 +1,7 @@
 /*
  * Models one campaign entry by combining static details from the campaign XML table with live
  * state read from a JSON object. Both constructors set Id and call LoadDetails, which fills name,
- * faction, description, rank, capacity and reward from the matching XML node. The JSON constructor
+ * faction, description, action, capacity and reward from the matching XML node. The JSON constructor
  * also fills title, level, stage, the timed status and the tag list. CanJoin, IsValid and IsEmpty
  * all treat a missing Status, or one whose Timestamp is DateTime.MaxValue, as unusable.
  */
@@ -25,7 +25,7 @@ namespace Game.Campaigns {
     public List<string> Tags ;
     private talleno.GameData.Factions faction ;
     private string description ;
-    private Actions.ActionKind rank ;
+    private Actions.ActionKind action ;
     public XmlNode SourceNode ;
     public string GetName () {
       return name;
@@ -45,11 +45,11 @@ namespace Game.Campaigns {
     private void SetDescription ( string value ) {
       description = value;
     }
-    public Actions.ActionKind GetRank () {
-      return rank;
+    public Actions.ActionKind GetAction () {
+      return action;
     }
-    private void SetRank ( Actions.ActionKind value ) {
-      rank = value;
+    private void SetAction ( Actions.ActionKind value ) {
+      action = value;
     }
     /// <summary>
     /// Joining is refused in five cases: the entry is empty; the current user's id is already a
@@ -139,8 +139,8 @@ namespace Game.Campaigns {
       string factionText = Game.Data.GameData2.GetAttribute ( SourceNode, MemoryHooks.NativeMemoryHook.DecryptResourceString ( 6670 ) );
       SetFaction ( Factions.FactionMapper.ParseFaction ( factionText ) );
       SetDescription ( Game.Data.GameData2.GetAttribute ( SourceNode, MemoryHooks.NativeMemoryHook.DecryptResourceString ( 6688 ) ) );
-      string rankText = Game.Data.GameData2.GetAttribute ( SourceNode, MemoryHooks.NativeMemoryHook.DecryptResourceString ( 6700 ) );
-      SetRank ( Actions.ActionMapper.ParseAction ( rankText ) );
+      string actionText = Game.Data.GameData2.GetAttribute ( SourceNode, MemoryHooks.NativeMemoryHook.DecryptResourceString ( 6700 ) );
+      SetAction ( Actions.ActionMapper.ParseAction ( actionText ) );
       string capacityText = Game.Data.GameData2.GetAttribute ( SourceNode, MemoryHooks.NativeMemoryHook.DecryptResourceString ( 6720 ) );
       int.TryParse ( capacityText, out Capacity );
       string rewardText = Game.Data.GameData2.GetAttribute ( SourceNode, MemoryHooks.NativeMemoryHook.DecryptResourceString ( 6738 ) );

@@ -33,12 +33,12 @@ namespace Game.Data {
       RulesDocument = new XmlDocument ();
     }
     public static void LoadDocuments () {
-      NamesDocument.LoadXml ( Resources.TextFive () );
-      RanksDocument.LoadXml ( Resources.TextNine () );
-      CampaignsDocument.LoadXml ( Resources.TextThree () );
-      ProvincesDocument.LoadXml ( Resources.TextSeven () );
-      RegionsDocument.LoadXml ( Resources.TextFifteen () );
-      RulesDocument.LoadXml ( Resources.TextEleven () );
+      NamesDocument.LoadXml ( Resources.NamesTable () );
+      RanksDocument.LoadXml ( Resources.RanksTable () );
+      CampaignsDocument.LoadXml ( Resources.CampaignsTable () );
+      ProvincesDocument.LoadXml ( Resources.ProvincesTable () );
+      RegionsDocument.LoadXml ( Resources.RegionsTable () );
+      RulesDocument.LoadXml ( Resources.RulesTable () );
     }
     public static XmlNode FindRank ( int id ) {
       return RanksDocument.SelectSingleNode ( string.Format ( MemoryHooks.NativeMemoryHook.DecryptResourceString ( 7058 ), id ) );

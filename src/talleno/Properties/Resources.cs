@@ -5,22 +5,22 @@ using System.IO;
 
 namespace talleno.Properties {
     internal class Resources {
-        internal static string TextFive() {
+        internal static string NamesTable() {
             return Read("names");
         }
-        internal static string TextNine() {
+        internal static string RanksTable() {
             return Read("ranks");
         }
-        internal static string TextThree() {
+        internal static string CampaignsTable() {
             return Read("campaigns");
         }
-        internal static string TextSeven() {
+        internal static string ProvincesTable() {
             return Read("provinces");
         }
-        internal static string TextFifteen() {
+        internal static string RegionsTable() {
             return Read("regions");
         }
-        internal static string TextEleven() {
+        internal static string RulesTable() {
             return Read("rules");
         }
         private static string Read(string name) {
