@@ -126,11 +126,11 @@ namespace Codec
         public static string GetCookieValue(CookieContainer cookie, string host, string key)
         {
             CookieCollection cookies = cookie.GetCookies(new Uri("http://" + host));
-            foreach (Cookie cookie2 in cookies)
+            foreach (Cookie item in cookies)
             {
-                if (cookie2.Name == key)
+                if (item.Name == key)
                 {
-                    return cookie2.Value;
+                    return item.Value;
                 }
             }
             return "";
@@ -226,9 +226,7 @@ namespace Codec
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static char DecodeUnicodeChar(string unicodeChar)
         {
-            char c = '\0';
-            c = (char)int.Parse(unicodeChar.Remove(0, 2), System.Globalization.NumberStyles.HexNumber);
-            return c;
+            return (char)int.Parse(unicodeChar.Remove(0, 2), System.Globalization.NumberStyles.HexNumber);
         }
 
         /// <summary>
@@ -242,14 +240,14 @@ namespace Codec
             StringBuilder stringBuilder = new StringBuilder();
             for (int i = 0; i < str.Length; i++)
             {
-                int num = str[i];
-                if ((num >= 97 && num <= 122) || (num >= 65 && num <= 90) || (num >= 48 && num <= 57))
+                int code = str[i];
+                if ((code >= 97 && code <= 122) || (code >= 65 && code <= 90) || (code >= 48 && code <= 57))
                 {
                     stringBuilder.Append(str[i]);
                 }
-                else if (num <= 255)
+                else if (code <= 255)
                 {
-                    stringBuilder.Append("%" + num.ToString("X2"));
+                    stringBuilder.Append("%" + code.ToString("X2"));
                 }
                 else
                 {
@@ -280,7 +278,7 @@ namespace Codec
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static DateTime FromUnixTime(int d)
         {
-            return HttpHelper.UnixEpoch + TimeSpan.FromSeconds((double)(d + 28800));
+            return HttpHelper.UnixEpoch + TimeSpan.FromSeconds(d + 28800);
         }
 
         /// <summary>
@@ -301,8 +299,7 @@ namespace Codec
                 HttpHelper.CopyStream(response.GetResponseStream(), memoryStream);
             }
             memoryStream.Position = 0;
-            Image result = Image.FromStream(memoryStream);
-            return result;
+            return Image.FromStream(memoryStream);
         }
 
         /// <summary>
@@ -314,12 +311,12 @@ namespace Codec
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string ComputeMd5Hash(string password)
         {
-            MD5 mD = MD5.Create();
-            byte[] array = mD.ComputeHash(Encoding.Default.GetBytes(password));
+            MD5 md5 = MD5.Create();
+            byte[] hash = md5.ComputeHash(Encoding.Default.GetBytes(password));
             StringBuilder stringBuilder = new StringBuilder();
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < hash.Length; i++)
             {
-                stringBuilder.Append(array[i].ToString("x"));
+                stringBuilder.Append(hash[i].ToString("x"));
             }
             return stringBuilder.ToString();
         }

@@ -44,7 +44,7 @@ namespace Expeditions
 			{
 				ExpeditionMission other=o as ExpeditionMission;
 				// Two missions match only when they hold the same player object.
-				if((object)other.player == (object)player)
+				if(other.player == player)
 				{
 					return true;
 				}

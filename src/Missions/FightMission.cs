@@ -24,12 +24,12 @@ namespace Missions
 		{
 			base.Tick();
 			// The player's own request is sent only if the owner's request succeeded.
-			bool flag = GameBot.Session.TrySendFight(this.player.Owner, FightStatus.FightFriend, this.player.Name);
-			if (flag)
+			bool sent = GameBot.Session.TrySendFight(this.player.Owner, FightStatus.FightFriend, this.player.Name);
+			if (sent)
 			{
-				flag = GameBot.Session.TrySendFight(this.player.Name, FightStatus.FightFriend, null);
+				sent = GameBot.Session.TrySendFight(this.player.Name, FightStatus.FightFriend, null);
 			}
-			if (flag)
+			if (sent)
 			{
 				this.Ready(this, EventArgs.Empty);
 				return;

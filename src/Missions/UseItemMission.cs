@@ -89,10 +89,9 @@ namespace Missions
             if (o is UseItemMission)
             {
                 UseItemMission other = o as UseItemMission;
-                // The object casts force reference comparison, so two missions match only when
-                // they share the same Campaign instance and the same Province instance, or both
-                // have a null province.
-                if ((object)other.Target == (object)this.Target && (object)other.Item == (object)this.Item)
+                // References are compared, so two missions match only when they share the same
+                // Campaign instance and the same Province instance, or both have a null province.
+                if (other.Target == this.Target && other.Item == this.Item)
                 {
                     return true;
                 }

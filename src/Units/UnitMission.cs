@@ -61,9 +61,9 @@ namespace Units
             if (o is UnitMission)
             {
                 UnitMission other = o as UnitMission;
-                // The object casts make this a reference comparison, so separate instances with
-                // equal contents count as different jobs.
-                if ((object)other.Target == (object)this.Target && (object)other.Player == (object)this.Player)
+                // This is a reference comparison, so separate instances with equal contents count
+                // as different jobs.
+                if (other.Target == this.Target && other.Player == this.Player)
                 {
                     return true;
                 }

@@ -99,7 +99,7 @@ namespace Game.Campaigns {
       // When the passed object carries a Value, that value is wrapped in a new JsonObject and
       // every field below is read from it instead.
       if ( source.Value != null )
-        source = new eltadex.Json.JsonObject ( ( object ) source.Value );
+        source = new eltadex.Json.JsonObject ( source.Value );
       string idText = source.GetValue ( MemoryHooks.NativeMemoryHook.DecryptResourceString ( 6558 ) );
       // Without an id key nothing else is read: Id stays 0, LoadDetails is never called, and
       // Status stays null, so the entry counts as empty.

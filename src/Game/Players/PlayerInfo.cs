@@ -120,25 +120,25 @@ internal class PlayerInfo
 		// True whenever the owner string differs from the player's own Name, compared
 		// case-sensitively.
 		IsOtherOwner = Owner != Name;
-		int.TryParse(o.GetSateValue(NativeMemoryHook.DecryptResourceString(22214)), out var result);
+		int.TryParse(o.GetSateValue(NativeMemoryHook.DecryptResourceString(22214)), out var seconds);
 		// Deadline is converted from a Unix timestamp; an unparseable value becomes 0 before the
 		// conversion.
-		Deadline = HttpHelper.FromUnixTime(result);
-		JsonObject collection = o.GetJson(NativeMemoryHook.DecryptResourceString(22240));
-		if (collection != null)
+		Deadline = HttpHelper.FromUnixTime(seconds);
+		JsonObject groups = o.GetJson(NativeMemoryHook.DecryptResourceString(22240));
+		if (groups != null)
 		{
-			foreach (JsonObject item in collection.GetCollection())
+			foreach (JsonObject group in groups.GetCollection())
 			{
 				// Each group's Value is parsed again as its own object, and that object's children
 				// are the campaigns.
-				JsonObject jsonObject = new JsonObject(item.Value);
-				if (jsonObject == null)
+				JsonObject campaigns = new JsonObject(group.Value);
+				if (campaigns == null)
 				{
 					continue;
 				}
-				foreach (JsonObject collection2 in jsonObject.GetCollection())
+				foreach (JsonObject entry in campaigns.GetCollection())
 				{
-					Campaign campaign = new Campaign(collection2);
+					Campaign campaign = new Campaign(entry);
 					Items.Add(campaign);
 					// TotalNeeded sums the campaigns' Reward values and TotalReward sums their
 					// Capacity values; for example, rewards of 5 and 7 give 12.
@@ -147,28 +147,27 @@ internal class PlayerInfo
 				}
 			}
 		}
-		JsonObject json = o.GetJson(NativeMemoryHook.DecryptResourceString(22262));
-		if (json != null)
+		JsonObject profile = o.GetJson(NativeMemoryHook.DecryptResourceString(22262));
+		if (profile != null)
 		{
-			Details = new ProfileData(json);
+			Details = new ProfileData(profile);
 		}
-		JsonObject collection3 = o.GetCollection(NativeMemoryHook.DecryptResourceString(22280));
-		if (collection3 == null)
+		JsonObject towns = o.GetCollection(NativeMemoryHook.DecryptResourceString(22280));
+		if (towns == null)
 		{
 			// Without this collection, Positions stays empty.
 			return;
 		}
-		string text = collection3.ToString();
+		string text = towns.ToString();
 		Regex regex = new Regex(NativeMemoryHook.DecryptResourceString(22298));
-		foreach (Match item2 in regex.Matches(text))
+		foreach (Match match in regex.Matches(text))
 		{
-			int.TryParse(item2.Result(NativeMemoryHook.DecryptResourceString(22366)), out var result2);
-			int.TryParse(item2.Result(NativeMemoryHook.DecryptResourceString(22380)), out var result3);
+			int.TryParse(match.Result(NativeMemoryHook.DecryptResourceString(22366)), out var townId);
+			int.TryParse(match.Result(NativeMemoryHook.DecryptResourceString(22380)), out var townGroup);
 			// Matches whose first number is zero or unparseable are skipped.
-			if (result2 > 0)
+			if (townId > 0)
 			{
-				Town item3 = new Town(result2, result3);
-				Positions.Add(item3);
+				Positions.Add(new Town(townId, townGroup));
 			}
 		}
 	}

@@ -63,7 +63,7 @@ internal class PlayerMission : TimedMission
 			PlayerMission mission = o as PlayerMission;
 			// Two missions match only when they hold the same PlayerInfo object, not when its
 			// field values merely agree.
-			if ((object)mission.Data == Data)
+			if (mission.Data == Data)
 			{
 				return true;
 			}

@@ -38,12 +38,9 @@ namespace eltadex.Forms {
       }
     }
     public void CloseWindow () {
-      MethodInvoker invoker = null;
-      if ( InvokeRequired ) {
-        if ( invoker == null )
-          invoker = new MethodInvoker ( CloseInvoked );
-        Invoke ( invoker );
-      } else
+      if ( InvokeRequired )
+        Invoke ( new MethodInvoker ( CloseInvoked ) );
+      else
         Close ();
     }
     public string GetCookiesHeader () {

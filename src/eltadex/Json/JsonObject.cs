@@ -392,8 +392,7 @@ namespace eltadex.Json
             {
                 return null;
             }
-            JsonObject jsonObject = new JsonObject(text);
-            return jsonObject;
+            return new JsonObject(text);
         }
 
         /// <summary>
@@ -464,13 +463,9 @@ namespace eltadex.Json
             {
                 return list;
             }
-            using (List<string>.Enumerator enumerator = this._GetCollection(this._Json).GetEnumerator())
+            foreach (string text in this._GetCollection(this._Json))
             {
-                while (enumerator.MoveNext())
-                {
-                    string text = enumerator.Current;
-                    list.Add(new JsonObject(text));
-                }
+                list.Add(new JsonObject(text));
             }
             return list;
         }
@@ -522,29 +517,26 @@ namespace eltadex.Json
             {
                 entry = key.ToString() + ":";
             }
-            int num = this._Json.IndexOf(entry);
-            string text = this._Json.Substring(0, num);
-            num = num + entry.Length + value.Length;
-            string text2 = this._Json.Substring(num, this._Json.Length - num);
-            // flag lets only one separator go: a comma right after the cut is taken first, and the
-            // comma before the cut is dropped only when none follows.
-            bool flag = true;
-            if (text2.StartsWith(","))
+            int position = this._Json.IndexOf(entry);
+            string before = this._Json.Substring(0, position);
+            position = position + entry.Length + value.Length;
+            string after = this._Json.Substring(position, this._Json.Length - position);
+            // commaLeft lets only one separator go: a comma right after the cut is taken first,
+            // and the comma before the cut is dropped only when none follows.
+            bool commaLeft = true;
+            if (after.StartsWith(","))
             {
-                if (flag)
+                after = after.Substring(1);
+                commaLeft = false;
+            }
+            if (before.EndsWith(","))
+            {
+                if (commaLeft)
                 {
-                    text2 = text2.Substring(1);
-                    flag = false;
+                    before = before.Substring(0, before.Length - 1);
                 }
             }
-            if (text.EndsWith(","))
-            {
-                if (flag)
-                {
-                    text = text.Substring(0, text.Length - 1);
-                }
-            }
-            this._Json = text + text2;
+            this._Json = before + after;
         }
 
         /// <summary>
@@ -559,31 +551,28 @@ namespace eltadex.Json
             {
                 return;
             }
-            int num = this._Json.IndexOf(json.ToString());
-            if (num < 0)
+            int position = this._Json.IndexOf(json.ToString());
+            if (position < 0)
             {
                 return;
             }
-            string text = this._Json.Substring(0, num);
-            num += json.ToString().Length;
-            string text2 = this._Json.Substring(num, this._Json.Length - num);
-            bool flag = true;
-            if (text2.StartsWith(","))
+            string before = this._Json.Substring(0, position);
+            position += json.ToString().Length;
+            string after = this._Json.Substring(position, this._Json.Length - position);
+            bool commaLeft = true;
+            if (after.StartsWith(","))
             {
-                if (flag)
+                after = after.Substring(1);
+                commaLeft = false;
+            }
+            if (before.EndsWith(","))
+            {
+                if (commaLeft)
                 {
-                    text2 = text2.Substring(1);
-                    flag = false;
+                    before = before.Substring(0, before.Length - 1);
                 }
             }
-            if (text.EndsWith(","))
-            {
-                if (flag)
-                {
-                    text = text.Substring(0, text.Length - 1);
-                }
-            }
-            this._Json = text + text2;
+            this._Json = before + after;
         }
 
         /// <summary>
@@ -605,8 +594,6 @@ namespace eltadex.Json
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void _Add(object key, object value, bool useRef)
         {
-            // obj keeps the key as passed, and the append path builds its entry from it.
-            object obj = key;
             if (!useRef)
             {
                 if (this._Json.Trim() == "")
@@ -636,74 +623,67 @@ namespace eltadex.Json
                 // The splice point is just past the entry's key part, found as Remove(string) finds
                 // it; the old value's length is then skipped, so the new value replaces exactly as
                 // many characters as GetValue reports for the old one.
-                string value2 = this.GetValue(key.ToString());
+                string oldValue = this.GetValue(key.ToString());
                 string entry = "\"" + key.ToString() + "\":";
                 if (this._Json.IndexOf(entry) < 0)
                 {
                     entry = key.ToString() + ":";
                 }
-                int num = this._Json.IndexOf(entry) + entry.Length;
-                string text = this._Json.Substring(0, num);
-                num += value2.Length;
-                string text2 = this._Json.Substring(num, this._Json.Length - num);
+                int position = this._Json.IndexOf(entry) + entry.Length;
+                string before = this._Json.Substring(0, position);
+                position += oldValue.Length;
+                string after = this._Json.Substring(position, this._Json.Length - position);
                 // A plain value containing a comma is wrapped in brackets, e.g. 1,2 becomes [1,2];
                 // values already starting with "{" or "[" are left as they are.
                 if (value.ToString().IndexOf(',') > -1 && !value.ToString().StartsWith("{") && !value.ToString().StartsWith("["))
                 {
-                    string text3 = "[" + value + "]";
-                    value = text3;
+                    value = "[" + value + "]";
                 }
-                this._Json = text + value + text2;
+                this._Json = before + value + after;
                 return;
             }
-            else if (useRef)
+            else
             {
                 // Same bracket wrapping as the replace path, but only for keyed entries; a bare
                 // piece from Add(JsonObject) is stored as given.
-                if (value.ToString().IndexOf(',') > -1 && obj != null && !value.ToString().StartsWith("{") && !value.ToString().StartsWith("["))
+                if (value.ToString().IndexOf(',') > -1 && key != null && !value.ToString().StartsWith("{") && !value.ToString().StartsWith("["))
                 {
                     value = "[" + value + "]";
                 }
                 // A keyed entry is the quoted key, a colon and the value, e.g. key a and value 1
                 // give "a":1, which is what Remove(string) and the replace path search for.
-                string text4 = string.Concat(new object[]
+                string entry = "\"" + key + "\":" + value;
+                if (key == null)
                 {
-                    "\"",
-                    obj,
-                    "\":",
-                    value
-                });
-                if (obj == null)
-                {
-                    text4 = value.ToString();
+                    entry = value.ToString();
                 }
                 // Only exactly empty text takes the entry as is, so the first entry is stored
                 // without braces and the text stays non-model until a second key arrives.
                 if (this._Json == "")
                 {
-                    this._Json = text4;
+                    this._Json = entry;
                     return;
                 }
                 // Non-model text either has its value replaced when the key matches, or is wrapped
                 // in braces so the new entry can go before the closing one.
                 if (!this.isModel)
                 {
-                    if (obj != null && obj.ToString() == this.Key)
+                    if (key != null && key.ToString() == this.Key)
                     {
                         this.Value = value.ToString();
                         return;
                     }
                     this._Json = "{" + this._Json + "}";
                 }
-                if (this.isModel && obj != null && this.GetValue(obj.ToString()) != null)
+                if (this.isModel && key != null && this.GetValue(key.ToString()) != null)
                 {
-                    this._Add(obj, value, false);
+                    this._Add(key, value, false);
                     return;
                 }
                 // Inserts before the last character, taken as the closing brace; a separating
                 // comma is added only when the text is longer than two characters, so "{}"
                 // receives the entry without one.
-                this._Json = this._Json.Insert(this._Json.Length - 1, ((this._Json.Length > 2) ? "," : "") + text4);
+                this._Json = this._Json.Insert(this._Json.Length - 1, ((this._Json.Length > 2) ? "," : "") + entry);
             }
         }
     }

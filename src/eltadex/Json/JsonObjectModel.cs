@@ -88,36 +88,36 @@ namespace eltadex.Json
 			// Depth counters start at -1 because the outer opening character is never counted, so
 			// -1 means top level; braces and brackets inside a quoted string are not counted. For
 			// example, "[1,{a,b},2]" yields "1", "{a,b}" and "2".
-			int num = -1;
-			int num2 = -1;
-			bool flag = false;
+			int braceDepth = -1;
+			int bracketDepth = -1;
+			bool inQuotes = false;
 			for (int i = 0; i < rawjson.Length; i++)
 			{
 				char c = rawjson[i];
 				// Skips the first character, and the last one when it closes a brace or bracket.
 				if (i != 0 && (i != rawjson.Length - 1 || (c != '}' && c != ']')))
 				{
-					if (c == '{' && !flag)
+					if (c == '{' && !inQuotes)
 					{
-						num++;
+						braceDepth++;
 					}
-					if (c == '}' && !flag)
+					if (c == '}' && !inQuotes)
 					{
-						num--;
+						braceDepth--;
 					}
-					if (c == '[' && !flag)
+					if (c == '[' && !inQuotes)
 					{
-						num2++;
+						bracketDepth++;
 					}
-					if (c == ']' && !flag)
+					if (c == ']' && !inQuotes)
 					{
-						num2--;
+						bracketDepth--;
 					}
 					if (c == '"')
 					{
-						flag = !flag;
+						inQuotes = !inQuotes;
 					}
-					if (c == ',' && num == -1 && num2 == -1 && !flag)
+					if (c == ',' && braceDepth == -1 && bracketDepth == -1 && !inQuotes)
 					{
 						list.Add(stringBuilder.ToString());
 						stringBuilder = new StringBuilder();
