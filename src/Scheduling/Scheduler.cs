@@ -53,10 +53,9 @@ namespace Scheduling
 		{
 			lock(missions)
 			{
-				// Walks a copy of the list, and any mission equal under its own Equals override is
-				// dropped without being hooked or added.
-				List<TimedMission> snapshot = new List<TimedMission>(missions);
-				foreach (TimedMission existing in snapshot)
+				// Under the lock the list cannot change while it is walked, and any mission equal
+				// under its own Equals override is dropped without being hooked or added.
+				foreach (TimedMission existing in missions)
 				{
 					if (existing.Equals(mission))
 					{

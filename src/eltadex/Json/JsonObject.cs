@@ -512,31 +512,8 @@ namespace eltadex.Json
             {
                 value = "";
             }
-            string entry = "\"" + key.ToString() + "\":";
-            if (this._Json.IndexOf(entry) < 0)
-            {
-                entry = key.ToString() + ":";
-            }
-            int position = this._Json.IndexOf(entry);
-            string before = this._Json.Substring(0, position);
-            position = position + entry.Length + value.Length;
-            string after = this._Json.Substring(position, this._Json.Length - position);
-            // commaLeft lets only one separator go: a comma right after the cut is taken first,
-            // and the comma before the cut is dropped only when none follows.
-            bool commaLeft = true;
-            if (after.StartsWith(","))
-            {
-                after = after.Substring(1);
-                commaLeft = false;
-            }
-            if (before.EndsWith(","))
-            {
-                if (commaLeft)
-                {
-                    before = before.Substring(0, before.Length - 1);
-                }
-            }
-            this._Json = before + after;
+            string entry = this._EntryOf(key.ToString());
+            this._Cut(this._Json.IndexOf(entry), entry.Length + value.Length);
         }
 
         /// <summary>
@@ -556,23 +533,42 @@ namespace eltadex.Json
             {
                 return;
             }
+            this._Cut(position, json.ToString().Length);
+        }
+
+        /// <summary>
+        /// Cuts length characters at position and lets only one separator go: a comma right after
+        /// the cut is taken first, and the comma before the cut is dropped only when none follows.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void _Cut(int position, int length)
+        {
             string before = this._Json.Substring(0, position);
-            position += json.ToString().Length;
-            string after = this._Json.Substring(position, this._Json.Length - position);
-            bool commaLeft = true;
+            string after = this._Json.Substring(position + length);
             if (after.StartsWith(","))
             {
                 after = after.Substring(1);
-                commaLeft = false;
             }
-            if (before.EndsWith(","))
+            else if (before.EndsWith(","))
             {
-                if (commaLeft)
-                {
-                    before = before.Substring(0, before.Length - 1);
-                }
+                before = before.Substring(0, before.Length - 1);
             }
             this._Json = before + after;
+        }
+
+        /// <summary>
+        /// The key part of an entry as it stands in the text: "\"key\":" as _Add writes it, or else
+        /// the unquoted key:, which is also what an absent entry gives.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private string _EntryOf(string key)
+        {
+            string entry = "\"" + key + "\":";
+            if (this._Json.IndexOf(entry) < 0)
+            {
+                entry = key + ":";
+            }
+            return entry;
         }
 
         /// <summary>
@@ -624,11 +620,7 @@ namespace eltadex.Json
                 // it; the old value's length is then skipped, so the new value replaces exactly as
                 // many characters as GetValue reports for the old one.
                 string oldValue = this.GetValue(key.ToString());
-                string entry = "\"" + key.ToString() + "\":";
-                if (this._Json.IndexOf(entry) < 0)
-                {
-                    entry = key.ToString() + ":";
-                }
+                string entry = this._EntryOf(key.ToString());
                 int position = this._Json.IndexOf(entry) + entry.Length;
                 string before = this._Json.Substring(0, position);
                 position += oldValue.Length;
